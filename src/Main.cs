@@ -1258,11 +1258,6 @@ namespace CTHostInstaller
                             }
                     }
                 }
-				// Reached after a case breaks, after an unknown browser name, or when the argument
-				// count is not two. It ends the process from inside Load, before the form is
-				// shown. When an exception is thrown, this line is skipped: Load returns after
-				// logging, and Exit is not called.
-				Environment.Exit(0);
             }
 			catch (Exception ex)
 			{
@@ -1270,6 +1265,10 @@ namespace CTHostInstaller
 				// are not recorded.
 				writeError( ex );
 			}
+			// Reached after a case breaks, after an unknown browser name, when the argument
+			// count is not two, or after an exception has been logged. It ends the process from
+			// inside Load, before the form is shown.
+			Environment.Exit(0);
 		}
 
 		/// <summary>
