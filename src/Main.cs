@@ -90,10 +90,10 @@ namespace CTHostInstaller
                 // and the process still exits with 0.
                 if (Environment.GetCommandLineArgs().Length == 3)
                 {
-                    string[] s = Environment.GetCommandLineArgs();
+                    string[] args = Environment.GetCommandLineArgs();
 
                     // 1 browser type 2 should we kill
-                    string browser = s[1], kill = s[2];
+                    string browser = args[1], kill = args[2];
 
                     // BaseDirectory ends in a backslash, so the concatenations below need no
                     // separator. For example, "C:\App\" + "CTMsgHostEdge.json" gives
@@ -579,9 +579,9 @@ namespace CTHostInstaller
                                             // Root\firefox.exe" matches the second. Developer
                                             // Edition and Nightly sit in other folders, so they
                                             // are left running.
-                                            var p = proc.MainModule.FileName.ToLower();
+                                            var path = proc.MainModule.FileName.ToLower();
 
-                                            if (p.EndsWith(@"\mozilla firefox\firefox.exe") || p.EndsWith(@"\firefox package root\firefox.exe"))
+                                            if (path.EndsWith(@"\mozilla firefox\firefox.exe") || path.EndsWith(@"\firefox package root\firefox.exe"))
                                             {
                                                 proc.Kill();
                                                 killed = true;
