@@ -176,7 +176,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     // Exit code 1 means at least one Kill call returned without
                                     // throwing. Exit ends the process here, so Exit(0) below is
@@ -224,7 +224,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -269,7 +269,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -317,7 +317,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -359,7 +359,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -402,7 +402,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -448,7 +448,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -490,7 +490,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -535,7 +535,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -587,7 +587,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -629,7 +629,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -672,7 +672,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -717,7 +717,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -761,7 +761,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -805,7 +805,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -851,7 +851,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -893,7 +893,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -936,7 +936,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -982,7 +982,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -1032,7 +1032,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -1074,7 +1074,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -1119,7 +1119,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -1164,7 +1164,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -1206,7 +1206,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
@@ -1249,7 +1249,7 @@ namespace CTHostInstaller
                                                 killed = true;
                                             }
                                         }
-                                        catch (Exception e1) { }
+                                        catch (Exception) { }
                                     }
                                     if (killed)
                                         Environment.Exit(1);
